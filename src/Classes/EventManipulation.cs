@@ -6,6 +6,7 @@ namespace Note_Carrier.Classes
     using System.Linq;
     using Note_Carrier.Database;
     using static Note_Carrier.Database.DataModel;
+    using DataModelTableAdapters = Note_Carrier.Database.DataModelTableAdapters;
 
     /// <summary>
     /// Shared date rules for events: which days hold them, their next occurrence, skipped dates and
@@ -102,7 +103,7 @@ namespace Note_Carrier.Classes
 
             EventType t = (EventType)row.cType;
 
-            if (t == EventType.Day)
+            if (t == EventType.ToOnce)
             {
                 // A single-day event does not repeat; once its moment has passed, it is marked
                 // with status 0 and its date is kept.

@@ -53,7 +53,7 @@ namespace Note_Carrier.Controls
 
                 // Affects display only, and the check uses the unclamped input. With value 15 the
                 // text shows "03" while Value stays 15; 12 still shows "12".
-                if (this.isHours && Options.TimeDate == DateFormat.h_mm_tt && (value > 12))
+                if (this.isHours && Options.TimeDate == TimeFormat.American && (value > 12))
                     this.valueText.Text = (this._value - 12).ToString("00");
                 else
                     this.valueText.Text = this._value.ToString("00");

@@ -41,7 +41,7 @@ namespace Note_Carrier.Controls
         public void RefreshData()
         {
             ucSound.FilePath = Classes.Options.Melody;
-            nudHours.Value = nudMinutes.Value; 
+            nudHours.Value = nudHours.Value;
             nudMinutes.Value = nudMinutes.Value;
         }
 
@@ -173,7 +173,7 @@ namespace Note_Carrier.Controls
                 {
                     // For a repeating reminder only the hour and minute are taken from the form,
                     // so the stored day, month and year stay as they were.
-                    if (Repeat != Classes.EventType.Single)
+                    if (Repeat != Classes.EventType.ToOnce)
                         CurrentRow.cTime = new DateTime(CurrentRow.cTime.Year, CurrentRow.cTime.Month, CurrentRow.cTime.Day, Date.Hour, Date.Minute, Date.Second);
                     else
                         CurrentRow.cTime = Date;
@@ -271,7 +271,7 @@ namespace Note_Carrier.Controls
         private void nudHours_ValueChanged(object sender, EventArgs e)
         {
             // In 12-hour mode values from 12 upward are shown as PM and lower values as AM.
-            if (Classes.Options.TimeDate == Classes.TimeFormat.Hours12)
+            if (Classes.Options.TimeDate == Classes.TimeFormat.American)
             {
                 if (nudHours.Value >= 12)
                 {

@@ -11,7 +11,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Forms = System.Windows.Forms;
-using Note_Carrier.Database.DataModel;
+using static Note_Carrier.Database.DataModel;
 using Note_Carrier.Classes;
 using Note_Carrier.Database;
 using Note_Carrier.Localization;

@@ -151,8 +151,10 @@ namespace Note_Carrier
 
 
             tEvents.evShowForm += tEvents_evShowForm;
+            tEvents.evEditForm += tEvents_evEditForm;
 
             frmEvent.evHideForm += frmEvent_evHideForm;
+            frmEvent.evSaveForm += frmEvent_evSaveForm;
 
             timRunEvent.Tick += timRunEvent_Tick;
             timRunEvent.Interval = 1000;
