@@ -29,7 +29,8 @@ namespace NoteCarrier.Tests
             Add("older", Wednesday, EventType.ToOnce);
             Events.Insert(DateTime.Today.AddHours(9), 1, 1, 254, 12, "a.wav", DateTime.Now, "Trial version is expire", 7);
 
-            var buy = Events.GetData(string.Empty).Single(ev => ev.cID == Events.GetData(string.Empty).Max(e => e.cID));
+            var id = Events.GetData(string.Empty).Max(ev => ev.cID);
+            var buy = Events.GetData(string.Empty).Single(ev => ev.cID == id);
             Assert.Equal("Trial version is expire", buy.cMessage);
             Assert.Equal(DateTime.Today.AddHours(9), buy.cTime);
             Assert.Equal(254, buy.cWeeks);
