@@ -96,7 +96,8 @@ namespace Note_Carrier.Classes
         public static void SetNextDate(tEventsRow row)
         {
             // Takes the date part of cNextDate and the time of day from cTime, so the comparison
-            // with now includes the event's clock time.
+            // with now includes the event's clock time; monthly and yearly repeats start from
+            // cTime itself below.
             DateTime CurDate = new DateTime(row.cNextDate.Year,
                             row.cNextDate.Month, row.cNextDate.Day,
                             row.cTime.Hour, row.cTime.Minute, row.cTime.Second);
@@ -111,13 +112,17 @@ namespace Note_Carrier.Classes
                     row.cStatus = 0;
             }
             else
-                do
-                {
-                    // Steps forward again while the computed date is stored as a skipped date for
-                    // this event.
-                    CurDate = SetNextDate(CurDate, t, row.cWeeks);
-                }
-                while ((int)frmMain.ExceptionAdapter.IsExceptionDate(CurDate, row.cID) > 0);
+            {
+                // Monthly and yearly dates are counted from the event's own date, cTime, so a day
+                // cut short in a shorter month is not carried on to the later ones.
+                CurDate = SetNextDate(t == EventType.ToDay ? CurDate : row.cTime, t, row.cWeeks);
+                // Steps forward again while the computed date is stored as a skipped date for
+                // this event; a skipped monthly or yearly date moves on by one period.
+                while ((int)frmMain.ExceptionAdapter.IsExceptionDate(CurDate, row.cID) > 0)
+                    CurDate = t == EventType.ToMonth ? row.cTime.AddMonths((CurDate.Year - row.cTime.Year) * 12 + CurDate.Month - row.cTime.Month + 1)
+                        : t == EventType.ToYear ? row.cTime.AddYears(CurDate.Year - row.cTime.Year + 1)
+                        : SetNextDate(CurDate, t, row.cWeeks);
+            }
 
             row.cNextDate = CurDate;
         }
@@ -164,11 +169,11 @@ namespace Note_Carrier.Classes
                     break;
                 case EventType.ToMonth:
                     // Monthly and yearly repeats get one exception, at the event's own day in the
-                    // range's start month or year.
-                    frmMain.ExceptionAdapter.Insert(row.cID, new DateTime(Start.Year, Start.Month, row.cTime.Day));
+                    // range's start month or year, or that month's last day when it is shorter.
+                    frmMain.ExceptionAdapter.Insert(row.cID, new DateTime(Start.Year, Start.Month, Math.Min(row.cTime.Day, DateTime.DaysInMonth(Start.Year, Start.Month))));
                     break;
                 case EventType.ToYear:
-                    frmMain.ExceptionAdapter.Insert(row.cID, new DateTime(Start.Year, row.cTime.Month, row.cTime.Day));
+                    frmMain.ExceptionAdapter.Insert(row.cID, new DateTime(Start.Year, row.cTime.Month, Math.Min(row.cTime.Day, DateTime.DaysInMonth(Start.Year, row.cTime.Month))));
                     break;
             }
 
@@ -234,13 +239,14 @@ namespace Note_Carrier.Classes
                 while (CurDate < DateTime.Now);
 
             // Monthly and yearly dates are returned unchanged when they are already in the future.
+            // Whole periods are counted from start, so a day cut short on the way is not kept.
             if (t == EventType.ToMonth)
-                while (CurDate < DateTime.Now)
-                    CurDate = CurDate.AddMonths(1);
+                for (int i = 1; CurDate < DateTime.Now; i++)
+                    CurDate = start.AddMonths(i);
 
             if (t == EventType.ToYear)
-                while (CurDate < DateTime.Now)
-                    CurDate = CurDate.AddYears(1);
+                for (int i = 1; CurDate < DateTime.Now; i++)
+                    CurDate = start.AddYears(i);
 
             return CurDate;
         }

@@ -30,6 +30,9 @@ namespace NoteCarrier.Tests
             var monthly = EventManipulation.SetNextDate(new DateTime(2020, 1, 15, 10, 30, 0), EventType.ToMonth, 0);
             Assert.Equal(15, monthly.Day);
             Assert.InRange(monthly, DateTime.Now, DateTime.Now.AddMonths(1));
+            // A day cut short in a shorter month on the way is not carried on.
+            var last = EventManipulation.SetNextDate(new DateTime(2020, 1, 31, 10, 30, 0), EventType.ToMonth, 0);
+            Assert.Equal(Math.Min(31, DateTime.DaysInMonth(last.Year, last.Month)), last.Day);
 
             var yearly = EventManipulation.SetNextDate(new DateTime(2020, 3, 10, 10, 30, 0), EventType.ToYear, 0);
             Assert.Equal(new DateTime(yearly.Year, 3, 10, 10, 30, 0), yearly);
