@@ -128,6 +128,8 @@ namespace Note_Carrier.Windows
         {
             this.timSound.Stop();
             this.timSound.Interval = Options.ShowMessageTime * 1000;
+            // With no note left the window is closing, so nothing plays.
+            if (CurrentRows.Count < 1) return;
 
             // After the last note, playback wraps to the first when IsNotCanselAuto is set.
             // Otherwise the window closes as if Later were pressed.
@@ -211,7 +213,8 @@ namespace Note_Carrier.Windows
             gMessage = btn.Tag as Grid;
             SelectRow = gMessage.Tag as tEventsRow;
             idx = CurrentRows.IndexOf(SelectRow);
-            CurrentRows.Remove(SelectRow);
+            // A second click during the collapse finds the note already removed.
+            if (!CurrentRows.Remove(SelectRow)) return;
 
             if (!IsDebug)
             {
@@ -228,6 +231,8 @@ namespace Note_Carrier.Windows
             // index unchanged.
             if (idx <= index)
             {
+                // The playing note moves down a place at once when an earlier one is removed.
+                if (idx < index) index--;
                 var a = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
                 a.Completed += new EventHandler(animationVolume_Completed);
                 meSound.BeginAnimation(MediaElement.VolumeProperty, a);
@@ -251,6 +256,7 @@ namespace Note_Carrier.Windows
         {
             if (this.CurrentRows.Count < 1)
             {
+                this.timSound.Stop();
                 Close();
                 return;
             }
@@ -286,10 +292,11 @@ namespace Note_Carrier.Windows
             var p = System.Windows.Application.Current.MainWindow as frmMain;
             p.tBasket.uccSelectDate.RefreshDays();
 
-            CurrentRows.Remove(SelectRow);
+            if (!CurrentRows.Remove(SelectRow)) return;
 
             if (idx <= index)
             {
+                if (idx < index) index--;
                 var a = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
                 a.Completed += new EventHandler(animationVolume_Completed);
                 meSound.BeginAnimation(MediaElement.VolumeProperty, a);
@@ -307,16 +314,11 @@ namespace Note_Carrier.Windows
 
         /// <summary>
         /// Runs when the sound has faded after the removal of a note at or before the playing one.
-        /// Removing such a note shifts the playing one down a place, so index drops once for that,
-        /// and once more because PlayNext increments it before playing.
+        /// The click already moved index down a place for an earlier note; it drops once more
+        /// because PlayNext increments it before playing.
         /// </summary>
         void animationVolume_Completed(object sender, EventArgs e)
         {
-            if (this.idx < this.index)
-            {
-                this.index--;
-            }
-
             // Example: rows A,B,C with B playing (index 1) and A dismissed (idx 0): index goes
             // 1→0→-1, and PlayNext moves it to 0, which is B again.
             index--;
