@@ -43,6 +43,12 @@ namespace NoteCarrier.Tests
             Assert.Equal(25, Options.WaitMessage);
             Assert.True(Options.IsNotCanselAuto);
             Assert.Equal("English", Options.Language);
+
+            // The byte-array form of the same cipher gives the data back.
+            var crypt = typeof(Options).Assembly.GetType("Memo.Classes.Crypt");
+            var data = new byte[] { 1, 2, 3 };
+            var encrypted = crypt.GetMethod("Encrypt", new[] { typeof(byte[]), typeof(string) }).Invoke(null, new object[] { data, "key" });
+            Assert.Equal(data, crypt.GetMethod("Decrypt", new[] { typeof(byte[]), typeof(string) }).Invoke(null, new object[] { encrypted, "key" }));
         }
 
         [Fact]

@@ -37,7 +37,8 @@ namespace Memo.Classes
         public static byte[] Decrypt(byte[] data, string password)// Дешифруем
         {
             BinaryReader sr = new BinaryReader(InternalDecrypt(data, password));
-            return sr.ReadBytes((int)sr.BaseStream.Length);
+            // The plain data is never longer than the encrypted data, and ReadBytes stops at the end.
+            return sr.ReadBytes(data.Length);
         }
 
         public static string Decrypt(string data, string password)
