@@ -67,7 +67,7 @@ namespace Note_Carrier.Classes
             {
                     // Формат USA - 09 : 11 am, 10 : 11 pm
                 case TimeFormat.American:
-                    int Hour = time.Hour % 12;
+                    int Hour = (time.Hour + 11) % 12 + 1;
                     TimeDate = String.Format("{0}:{1} {2}", (Hour).ToString("00"), time.Minute.ToString("00"),
                         time.Hour >= 12 ? "pm" : "am");
                     break;
@@ -87,7 +87,7 @@ namespace Note_Carrier.Classes
             {
                     // Формат USA - 09 : 11 am, 10 : 11 pm
                 case TimeFormat.American:
-                    TimeDate = (time.Hour % 12).ToString("00") +
+                    TimeDate = ((time.Hour + 11) % 12 + 1).ToString("00") +
                         ":" + time.Minute.ToString("00") +
                             ":" + time.Second.ToString("00") + (time.Hour >= 12 ? " pm" : " am");
                     break;
@@ -108,18 +108,18 @@ namespace Note_Carrier.Classes
             {
                     // Формат USA - 09 : 11 am, 10 : 11 pm
                 case TimeFormat.American:
-                    int Hour = time.Hour % 12;
-                    TimeDate = String.Format("{0}:{1} {2}", (Hour).ToString("00"), time.Minute.ToString("00"),
-                        time.Hour >= 12 ? "pm" : "am");
+                    int Hour = (time.Hour + 11) % 12 + 1;
+                    TimeDate = String.Format("{0}:{1}:{3} {2}", (Hour).ToString("00"), time.Minute.ToString("00"),
+                        time.Hour >= 12 ? "pm" : "am", time.Second.ToString("00"));
                     break;
                     // Формат Европы 13:00
                 case TimeFormat.Evrope:
                     int SecondHour = time.Hour;
-                    TimeDate = SecondHour.ToString("00") + ":" + time.Minute.ToString("00");
+                    TimeDate = SecondHour.ToString("00") + ":" + time.Minute.ToString("00") + ":" + time.Second.ToString("00");
                     break;
             }
 
-            return TimeDate + ":" + time.Second.ToString("00");
+            return TimeDate;
         }
         #endregion
         #region SQL converter

@@ -81,8 +81,8 @@ namespace Note_Carrier
                     // Failures are swallowed; a missing network never blocks the first start.
                     var uri = new Uri("http://product-site.example/programUse.php?state=installed");
                     var myReq = System.Net.WebRequest.Create(uri);
-                    var resp = (System.Net.HttpWebResponse)myReq.GetResponse();
-                    var sr = new System.IO.StreamReader(resp.GetResponseStream());
+                    using (var resp = (System.Net.HttpWebResponse)myReq.GetResponse())
+                    using (var sr = new System.IO.StreamReader(resp.GetResponseStream())) { }
                 }
                 catch {}
 
@@ -235,9 +235,8 @@ namespace Note_Carrier
             // Waits on a named event set elsewhere; each signal opens the add-event form on the UI
             // thread.
             var hEvent = WinApiModule.OpenEvent(2031619, 0, "EventHotKeysNoteCarrier_New");
-            // Int32.MaxValue milliseconds is about 24.8 days per wait; a return of 0 means
-            // signaled, anything else ends the loop.
-            while (WinApiModule.WaitForSingleObject(hEvent, Int32.MaxValue) == 0)
+            // -1 waits without limit; a return of 0 means signaled, anything else ends the loop.
+            while (WinApiModule.WaitForSingleObject(hEvent, -1) == 0)
             {
                 // Invoke blocks this thread until the UI thread has handled the signal.
                 Application.Current.Dispatcher.Invoke(
