@@ -4,7 +4,6 @@ using System.Linq;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-using System.Net.NetworkInformation;
 
 namespace Note_Carrier.Classes
 {
@@ -68,13 +67,12 @@ namespace Note_Carrier.Classes
                     // Формат USA - 09 : 11 am, 10 : 11 pm
                 case TimeFormat.American:
                     int Hour = (time.Hour + 11) % 12 + 1;
-                    TimeDate = String.Format("{0}:{1} {2}", (Hour).ToString("00"), time.Minute.ToString("00"),
+                    TimeDate = String.Format("{0}:{1} {2}", Hour.ToString("00"), time.Minute.ToString("00"),
                         time.Hour >= 12 ? "pm" : "am");
                     break;
                     // Формат Европы 13:00
                 case TimeFormat.Evrope:
-                    int SecondHour = time.Hour;
-                    TimeDate = SecondHour.ToString("00") + ":" + time.Minute.ToString("00");
+                    TimeDate = time.Hour.ToString("00") + ":" + time.Minute.ToString("00");
                     break;
             }
 
@@ -109,13 +107,12 @@ namespace Note_Carrier.Classes
                     // Формат USA - 09 : 11 am, 10 : 11 pm
                 case TimeFormat.American:
                     int Hour = (time.Hour + 11) % 12 + 1;
-                    TimeDate = String.Format("{0}:{1}:{3} {2}", (Hour).ToString("00"), time.Minute.ToString("00"),
+                    TimeDate = String.Format("{0}:{1}:{3} {2}", Hour.ToString("00"), time.Minute.ToString("00"),
                         time.Hour >= 12 ? "pm" : "am", time.Second.ToString("00"));
                     break;
                     // Формат Европы 13:00
                 case TimeFormat.Evrope:
-                    int SecondHour = time.Hour;
-                    TimeDate = SecondHour.ToString("00") + ":" + time.Minute.ToString("00") + ":" + time.Second.ToString("00");
+                    TimeDate = time.Hour.ToString("00") + ":" + time.Minute.ToString("00") + ":" + time.Second.ToString("00");
                     break;
             }
 
@@ -129,7 +126,7 @@ namespace Note_Carrier.Classes
             EventType typeEvent =(EventType)values[1];
             Weeks week = (Weeks)values[2];
             string queryString=string.Empty;
-            switch ((EventType)typeEvent)
+            switch (typeEvent)
             {
                    // Однократное событие
                 case EventType.ToOnce:
@@ -158,27 +155,27 @@ namespace Note_Carrier.Classes
                         queryString = itemsList.Last().Name;
                     else
                     {
-                        int index = 0,yearch = 0;
+                        int runLength = 0;
                         for (int i = 0; i < itemsList.Count; i++)
                         {
                             if (((int)week & itemsList[i].Value) != 0)
                             {
-                                if(yearch==0)
+                                if(runLength==0)
                                 {
                                     if (queryString == string.Empty) queryString += itemsList[i].Name;
                                     else queryString = queryString + "," + itemsList[i].Name;
                                 }
-                                yearch++;
+                                runLength++;
                                 if (itemsList.Count - 1 == i)
                                     queryString = queryString + "-" + itemsList[i].Name;
                             }
                             else
                             {
-                                if(yearch>1)
+                                if(runLength>1)
                                 {
                                     queryString = queryString + "-" + itemsList[i-1].Name;
                                 }
-                                yearch = 0;
+                                runLength = 0;
                             }
 
                         }
