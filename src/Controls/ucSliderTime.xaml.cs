@@ -12,7 +12,7 @@ namespace Note_Carrier.Controls
         {
             InitializeComponent();
         }
-        public double SelectImterval 
+        public double SelectInterval 
         {
             // Slider position 1 maps to 0 units and each step above adds 5: position 3 gives 10.
             // Anything below 1 reads back as 1.

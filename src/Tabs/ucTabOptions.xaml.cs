@@ -24,7 +24,7 @@ namespace Note_Carrier.Tabs
             cbTimeFormat.SelectedValue = (int)Options.TimeDate;
             ucMelody.FilePath = Options.Melody;
             cbTopWindow.IsChecked = Options.IsTopWindow;
-            slWaitMessage.SelectImterval = Options.WaitMessage;
+            slWaitMessage.SelectInterval = Options.WaitMessage;
             nudShowMessageTime.Value = Options.ShowMessageTime;
             cbNotCanselAuto.IsChecked = Options.IsNotCanselAuto;
         }
@@ -37,7 +37,7 @@ namespace Note_Carrier.Tabs
             Options.TimeDate = (TimeFormat)cbTimeFormat.SelectedValue;
             Options.Melody = ucMelody.FilePath;
             Options.IsTopWindow = cbTopWindow.IsChecked == true;
-            Options.WaitMessage = (int)slWaitMessage.SelectImterval;
+            Options.WaitMessage = (int)slWaitMessage.SelectInterval;
             Options.ShowMessageTime = (int)nudShowMessageTime.Value;
             Options.IsNotCanselAuto = cbNotCanselAuto.IsChecked == true;
 

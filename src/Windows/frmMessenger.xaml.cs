@@ -63,7 +63,7 @@ namespace Note_Carrier.Windows
             this.timSound.Interval = 2000;
             this.timSound.Start();
 
-            this.slTime.SelectImterval = Options.WaitMessage;
+            this.slTime.SelectInterval = Options.WaitMessage;
 
             this.meSound.MediaOpened += new RoutedEventHandler(meSound_MediaOpened);
         }
@@ -279,7 +279,7 @@ namespace Note_Carrier.Windows
 
             gMessage = btn.Tag as Grid;
             SelectRow = gMessage.Tag as tEventsRow;
-            SelectRow.cNextDate = DateTime.Now.AddMinutes(this.slTime.SelectImterval);
+            SelectRow.cNextDate = DateTime.Now.AddMinutes(this.slTime.SelectInterval);
 
             if (!IsDebug)
             {
@@ -413,7 +413,7 @@ namespace Note_Carrier.Windows
                 {
                     foreach (tEventsRow row in CurrentRows)
                     {
-                        row.cNextDate = DateTime.Now.AddMinutes(slTime.SelectImterval);
+                        row.cNextDate = DateTime.Now.AddMinutes(slTime.SelectInterval);
                         frmMain.EventAdapter.Update(row);
                     }
                 }
