@@ -75,8 +75,8 @@ namespace Note_Carrier.Windows
 
         private void meSound_MediaOpened(object sender, RoutedEventArgs e)
         {
-            var sb = new DoubleAnimation(1, new Duration(TimeSpan.FromMilliseconds(400)));
-            this.meSound.BeginAnimation(MediaElement.VolumeProperty, sb);
+            var volume = new DoubleAnimation(1, new Duration(TimeSpan.FromMilliseconds(400)));
+            this.meSound.BeginAnimation(MediaElement.VolumeProperty, volume);
         }
 
         /// <summary>
@@ -87,28 +87,28 @@ namespace Note_Carrier.Windows
         {
             var r = WinApiModule.GetIconPositionByTitle("note carrier");
 
-            int pointerLenght = r.left + 6;
+            int pointerLength = r.left + 6;
 
             int w = (int)blnMessage.RenderSize.Width + (int)this.blnMessage.Margin.Right;
 
             // If the icon lies to the left of the balloon's start, the right margin grows by that
             // gap plus 10 so the balloon moves under the icon.
-            if ((pointerLenght - (this.gMain.RenderSize.Width - w)) < 0)
+            if ((pointerLength - (this.gMain.RenderSize.Width - w)) < 0)
             {
-                this.gMain.Margin = new Thickness(this.gMain.Margin.Left, this.gMain.Margin.Top, ((pointerLenght - (this.gMain.RenderSize.Width - w)) * -1) + 10, this.gMain.Margin.Bottom);
-                w += (int)((pointerLenght - (this.gMain.RenderSize.Width - w)) * -1) + 10;
+                this.gMain.Margin = new Thickness(this.gMain.Margin.Left, this.gMain.Margin.Top, ((pointerLength - (this.gMain.RenderSize.Width - w)) * -1) + 10, this.gMain.Margin.Bottom);
+                w += (int)((pointerLength - (this.gMain.RenderSize.Width - w)) * -1) + 10;
             }
 
-            pointerLenght -= (int)(this.gMain.RenderSize.Width - w);
+            pointerLength -= (int)(this.gMain.RenderSize.Width - w);
 
             // If the offset still falls outside the balloon, the pointer is placed 20 units from
             // its right edge.
-            if (pointerLenght < 0 || pointerLenght > blnMessage.RenderSize.Width)
+            if (pointerLength < 0 || pointerLength > blnMessage.RenderSize.Width)
             {
-                pointerLenght = (int)blnMessage.RenderSize.Width - 20;
+                pointerLength = (int)blnMessage.RenderSize.Width - 20;
             }
 
-            blnMessage.PointerLength = pointerLenght;
+            blnMessage.PointerLength = pointerLength;
             
 
             
@@ -175,9 +175,9 @@ namespace Note_Carrier.Windows
         {
             this.timSound.Stop();
             this.IsCloseEvents = true;
-            var p = System.Windows.Application.Current.MainWindow as frmMain;
+            var main = System.Windows.Application.Current.MainWindow as frmMain;
             
-            p.tBasket.uccSelectDate.RefreshDays();
+            main.tBasket.uccSelectDate.RefreshDays();
 
             Close();
         }
@@ -186,9 +186,9 @@ namespace Note_Carrier.Windows
         {
             this.timSound.Stop();
             this.IsCloseEvents = false;
-            frmMain p = System.Windows.Application.Current.MainWindow as frmMain;
+            frmMain main = System.Windows.Application.Current.MainWindow as frmMain;
 
-            p.tBasket.uccSelectDate.RefreshDays();
+            main.tBasket.uccSelectDate.RefreshDays();
             
             Close();
         }
@@ -223,8 +223,8 @@ namespace Note_Carrier.Windows
                 frmMain.EventAdapter.Update(SelectRow);
             }
 
-            var p = System.Windows.Application.Current.MainWindow as frmMain;
-            p.tBasket.uccSelectDate.RefreshDays();
+            var main = System.Windows.Application.Current.MainWindow as frmMain;
+            main.tBasket.uccSelectDate.RefreshDays();
 
             // The sound is faded out and playback resumes only when the removed note is the
             // playing one or comes before it. Removing a later note leaves the current sound and
@@ -233,18 +233,18 @@ namespace Note_Carrier.Windows
             {
                 // The playing note moves down a place at once when an earlier one is removed.
                 if (idx < index) index--;
-                var a = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
-                a.Completed += new EventHandler(animationVolume_Completed);
-                meSound.BeginAnimation(MediaElement.VolumeProperty, a);
+                var volume = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
+                volume.Completed += new EventHandler(animationVolume_Completed);
+                meSound.BeginAnimation(MediaElement.VolumeProperty, volume);
             }
 
-            var d = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
-            d.Completed += new EventHandler(animation_Completed);
+            var height = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
+            height.Completed += new EventHandler(animation_Completed);
 
             // Height is pinned to its rendered value first, because an animation from Auto height
             // has no start value.
             gMessage.Height = gMessage.RenderSize.Height;
-            gMessage.BeginAnimation(FrameworkElement.HeightProperty, d);
+            gMessage.BeginAnimation(FrameworkElement.HeightProperty, height);
             
         }
 
@@ -289,27 +289,27 @@ namespace Note_Carrier.Windows
             idx = CurrentRows.IndexOf(SelectRow); 
 
 
-            var p = System.Windows.Application.Current.MainWindow as frmMain;
-            p.tBasket.uccSelectDate.RefreshDays();
+            var main = System.Windows.Application.Current.MainWindow as frmMain;
+            main.tBasket.uccSelectDate.RefreshDays();
 
             if (!CurrentRows.Remove(SelectRow)) return;
 
             if (idx <= index)
             {
                 if (idx < index) index--;
-                var a = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
-                a.Completed += new EventHandler(animationVolume_Completed);
-                meSound.BeginAnimation(MediaElement.VolumeProperty, a);
+                var volume = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
+                volume.Completed += new EventHandler(animationVolume_Completed);
+                meSound.BeginAnimation(MediaElement.VolumeProperty, volume);
             }
 
-            var sb = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
-            gMessage.BeginAnimation(FrameworkElement.OpacityProperty, sb);
+            var opacity = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
+            gMessage.BeginAnimation(FrameworkElement.OpacityProperty, opacity);
 
-            var sc = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
-            sc.Completed += new EventHandler(animation_Completed);
+            var height = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
+            height.Completed += new EventHandler(animation_Completed);
 
             gMessage.Height = gMessage.RenderSize.Height;
-            gMessage.BeginAnimation(FrameworkElement.HeightProperty, sc);
+            gMessage.BeginAnimation(FrameworkElement.HeightProperty, height);
         }
 
         /// <summary>
@@ -342,9 +342,9 @@ namespace Note_Carrier.Windows
             btnWaitMessage.ToolTip = Localize.GetData("ttWaitMessage");
             btnCloseMessage.ToolTip = Localize.GetData("ttCloseMessage");
 
-            tEventsRow e1 = gMessage.Tag as tEventsRow;
+            tEventsRow row = gMessage.Tag as tEventsRow;
 
-            Int32 id = this.CurrentRows.IndexOf(e1);
+            Int32 id = this.CurrentRows.IndexOf(row);
 
             bdrMessage.CornerRadius = new CornerRadius(5);
 
@@ -382,7 +382,7 @@ namespace Note_Carrier.Windows
                 var heightAnim = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
                 var opacityAnim = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(250)));
 
-                heightAnim.Completed += new EventHandler(EndOpacityAnimation_Completed);
+                heightAnim.Completed += new EventHandler(closeAnimation_Completed);
 
                 this.blnMessage.BeginAnimation(FrameworkElement.HeightProperty, heightAnim);
                 this.blnMessage.BeginAnimation(Grid.OpacityProperty, opacityAnim);                
@@ -394,7 +394,7 @@ namespace Note_Carrier.Windows
         /// archived with its next date scheduled, or postponed by the slider's minutes, depending
         /// on whether Close or Later ended the window.
         /// </summary>
-        void EndOpacityAnimation_Completed(object sender, EventArgs e)
+        void closeAnimation_Completed(object sender, EventArgs e)
         {
             IsClosed = true;
 
