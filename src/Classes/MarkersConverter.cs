@@ -17,10 +17,8 @@ namespace Note_Carrier.Classes
         {
             try
             {
-                string index = "EventMarkers"+ (EventMarkers)System.Convert.ToInt32(value);
-                BitmapImage itemList = (BitmapImage)System.Windows.Application.Current.Resources[index];
-
-                return itemList;
+                string key = "EventMarkers"+ (EventMarkers)System.Convert.ToInt32(value);
+                return (BitmapImage)System.Windows.Application.Current.Resources[key];
 
             }
             catch { }
