@@ -47,9 +47,9 @@ namespace Note_Carrier.Classes
 
             // The method is an iterator, so this query and the per-row skipped-date queries run
             // only when the result is enumerated.
-            tEventsDataTable rez = frmMain.EventAdapter.GetByMonth(Start, End);
+            tEventsDataTable result = frmMain.EventAdapter.GetByMonth(Start, End);
 
-            foreach (tEventsRow item in rez)
+            foreach (tEventsRow item in result)
                 yield return new EvCelItem()
                  {
                      cID = item.cID,
@@ -277,10 +277,10 @@ namespace Note_Carrier.Classes
                     End = new DateTime(Start.Year + 1, 1, 1);
                     break;
             }
-            tEventsDataTable rez = adapterEvents.GetAllEvents(strFilter, Start, End,
+            tEventsDataTable result = adapterEvents.GetAllEvents(strFilter, Start, End,
                 (int)GetWeek(Start), marker == null ? -1 : (int)marker);
 
-            foreach (tEventsRow item in rez)
+            foreach (tEventsRow item in result)
                 if (IsBaneEvent(item, Start, End))
                     yield return item;
         }
