@@ -81,7 +81,7 @@ namespace Note_Carrier.Controls
         /// <summary>
         /// Text that is not a number is ignored, and Value keeps its last value.
         /// </summary>
-        private void txtTimeMessageShow_TextChanged(object sender, TextChangedEventArgs e)
+        private void valueText_TextChanged(object sender, TextChangedEventArgs e)
         {
             try
             {
@@ -112,7 +112,7 @@ namespace Note_Carrier.Controls
         /// <summary>
         /// Событие нажатия на клавиши клавиатуры.
         /// </summary>
-        private void txtTimeMessageShow_KeyDown(object sender, KeyEventArgs e)
+        private void valueText_KeyDown(object sender, KeyEventArgs e)
         {
             // Only the top-row digit keys pass. Numpad digits, Backspace and arrow keys are
             // blocked.
